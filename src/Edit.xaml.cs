@@ -1,0 +1,72 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace MediaElement
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class Edit : ContentPage
+	{
+        /// <summary>
+        /// Bound from the XAML name in the constructor, so members below may assume it is set.
+        /// </summary>
+        private ListView ListView;
+        public Edit()
+		{
+			InitializeComponent();
+            ListView = this.FindByName<ListView>("Courses");
+            SetListView();
+        }
+        void SetListView()
+        {
+            // On first run there is no course file and the list stays unbound.
+            if (File.Exists(Add.Course()))
+            {
+                ListView.ItemsSource = File.ReadAllText(Add.Course()).Split(new string[] { ",", }, StringSplitOptions.RemoveEmptyEntries);
+            }
+        }
+        async void Remove(object sender, EventArgs e)
+        {
+            try
+            {
+                if (ListView.SelectedItem == null)
+                    throw new Exception("Please select a course to remove!");
+                // The warning matters because the matching entry in the password file is deleted
+                // with the course.
+                bool answer = await DisplayAlert("Are you sure!", "You wouldn't be able to recover password if removed. Do you want to continue ?", "Yes", "No");
+                if (answer)
+                {
+                    var cr = File.ReadAllText(Add.Course());
+                    var pr = File.ReadAllText(Add.Pass());
+                    var rc = cr.Split(new string[] { ",", }, StringSplitOptions.RemoveEmptyEntries);
+                    var rp = pr.Split(new string[] { ",", }, StringSplitOptions.RemoveEmptyEntries);
+                    // The two files are parallel lists: course i pairs with password i, so both
+                    // are split the same way and indexed together.
+                    for (int i = 0; i < rc.Length; i++)
+                    {
+                        // A substring match, so selecting "A" also removes "AB" and its password.
+                        if (rc[i].ToString().Trim().Contains(ListView.SelectedItem.ToString().Trim()))
+                        {
+                            // Only text followed by a comma is removed, so each entry is expected
+                            // to end with a comma.
+                            cr = cr.Replace(rc[i] + ",", "");
+                            pr = pr.Replace(rp[i] + ",", "");
+                        }
+                    }
+                    // Both files are rewritten before the list is reloaded from disk.
+                    File.WriteAllText(Add.Course(), cr);
+                    File.WriteAllText(Add.Pass(), pr);
+                    SetListView();
+                    await DisplayAlert("Success", "License removed successfully.", "Ok");
+                }
+            }
+            catch (Exception ex)
+            {
+                // A missing selection or a file error ends up here as a message, not a crash.
+                await DisplayAlert("Error", ex.Message, "Ok");
+            }
+        }
+    }
+}
