@@ -19,7 +19,7 @@ namespace MediaElement
         {
             try
             {
-                FindByName<Entry>("ID").Text = Helper.GetIMEI();
+                this.FindByName<Entry>("ID").Text = Helper.GetIMEI();
             }
             catch (Exception y)
             {
@@ -38,8 +38,8 @@ namespace MediaElement
         {
             try
             {
-                string key = FindByName<Entry>("Key").Text.Trim();
-                string name = FindByName<Entry>("Name").Text.Trim();
+                string key = this.FindByName<Entry>("Key").Text.Trim();
+                string name = this.FindByName<Entry>("Name").Text.Trim();
                 
                 if(key == string.Empty || name == string.Empty)
                 {
