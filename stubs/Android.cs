@@ -76,16 +76,10 @@ namespace Android.Content.PM
         public Signature[] Signatures { get; set; }
     }
 
+    // No Signature is ever made: the package is not signed.
     public class Signature
     {
-        private readonly byte[] Bytes;
-
-        public Signature(byte[] bytes)
-        {
-            Bytes = bytes;
-        }
-
-        public byte[] ToByteArray() => Bytes;
+        public byte[] ToByteArray() => throw new NotSupportedException("The package is not signed.");
     }
 }
 

@@ -1,5 +1,7 @@
+using System;
 using System.Diagnostics;
 using System.IO;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace MediaElement.Tests
@@ -7,7 +9,7 @@ namespace MediaElement.Tests
     public class StartTests
     {
         [Fact]
-        public void StartShowsTheMainPageThenTheEmulatorCheckEndsTheApp()
+        public async Task StartShowsTheMainPageThenTheEmulatorCheckEndsTheApp()
         {
             var program = typeof(App).Assembly.Location;
             var start = new ProcessStartInfo("dotnet", "\"" + program + "\"")
@@ -20,12 +22,12 @@ namespace MediaElement.Tests
             using var process = Process.Start(start);
             process.StandardInput.WriteLine();
             process.StandardInput.Close();
-            var screen = process.StandardOutput.ReadToEndAsync();
-            Assert.True(process.WaitForExit(60000), "the app is still running");
-            Assert.Contains("SytaRo Media Player", screen.Result);
-            Assert.Contains("[Open] [Add] [Edit] [Help] [About] [Exit]", screen.Result);
-            Assert.Contains("Please choose a file", screen.Result);
-            Assert.Contains("Can't run in emulation. Please retry in real android device.", screen.Result);
+            var screen = await process.StandardOutput.ReadToEndAsync().WaitAsync(TimeSpan.FromMinutes(1));
+            Assert.True(process.WaitForExit(10000), "the app is still running");
+            Assert.Contains("SytaRo Media Player", screen);
+            Assert.Contains("[Open] [Add] [Edit] [Help] [About] [Exit]", screen);
+            Assert.Contains("Please choose a file", screen);
+            Assert.Contains("Can't run in emulation. Please retry in real android device.", screen);
         }
     }
 }
