@@ -46,13 +46,12 @@ namespace MediaElement
                     // are split the same way and indexed together.
                     for (int i = 0; i < rc.Length; i++)
                     {
-                        // A substring match, so selecting "A" also removes "AB" and its password.
-                        if (rc[i].ToString().Trim().Contains(ListView.SelectedItem.ToString().Trim()))
+                        // Only the course equal to the selection matches.
+                        if (rc[i].ToString().Trim() == ListView.SelectedItem.ToString().Trim())
                         {
-                            // Only text followed by a comma is removed, so each entry is expected
-                            // to end with a comma.
-                            cr = cr.Replace(rc[i] + ",", "");
-                            pr = pr.Replace(rp[i] + ",", "");
+                            // Each file keeps its other entries, in order, each ending with a comma.
+                            cr = string.Concat(rc.Where((c, j) => j != i).Select(c => c + ","));
+                            pr = string.Concat(rp.Where((p, j) => j != i).Select(p => p + ","));
                         }
                     }
                     // Both files are rewritten before the list is reloaded from disk.
