@@ -84,7 +84,11 @@ namespace Xamarin.Forms
         public Ticker CreateTicker() => throw new NotSupportedException();
         public string GetHash(string input) => throw new NotSupportedException();
         public string GetMD5Hash(string input) => throw new NotSupportedException();
-        public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => throw new NotSupportedException();
+
+        // Labels read the font size on creation; a phone's usual sizes.
+        public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) =>
+            size == NamedSize.Micro ? 10 : size == NamedSize.Medium ? 17 : size == NamedSize.Large ? 22 : 14;
+
         public Color GetNamedColor(string name) => throw new NotSupportedException();
         public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => throw new NotSupportedException();
         public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
