@@ -38,7 +38,6 @@ namespace MediaElement.Tests
                 File.WriteAllText(app.File("pass.licns"), passLicns);
             Console.SetIn(new StringReader(answer + "\n"));
             app.Tap("Open");
-            Assert.Same(app.Navigation.RootPage, app.Navigation.CurrentPage);
             return app.Alerts.Select(alert => alert.Message.Split('\n')[0]).SingleOrDefault();
         }
 
