@@ -101,8 +101,8 @@ namespace MediaElement
         }
         public static System.Boolean IsEmulator()
         {
-            // True if any single hint matches. Fingerprint, Model, Manufacturer, Brand and
-            // RadioVersion must be non-null or a NullReferenceException is thrown.
+            // True if any single hint matches. Fingerprint, Model, Manufacturer and Brand must be
+            // non-null or a NullReferenceException is thrown.
             System.Boolean result =
                 Build.Fingerprint.StartsWith("generic")
                 || Build.Fingerprint.StartsWith("unknown")
@@ -111,8 +111,7 @@ namespace MediaElement
                 || Build.Model.Contains("Android SDK built for x86")
                 || Build.Manufacturer.Contains("Genymotion")
                 || (Build.Brand.StartsWith("generic") && Build.Device.StartsWith("generic"))
-                || "google_sdk".Equals(Build.Product)
-                || Build.RadioVersion.Trim() == string.Empty || Build.RadioVersion.Trim() == null;
+                || "google_sdk".Equals(Build.Product);
             if (result)
             {
                 return true;

@@ -29,6 +29,8 @@ namespace MediaElement
         private readonly LibVLC LibVLC;
         private Random Generator;
         private bool TimerEnable;
+        private bool TimerRunning;
+        private StreamMediaInput Input;
         private readonly Button folderbtn;
 
         public MainPage()
@@ -115,6 +117,8 @@ namespace MediaElement
             SetNav(false);
             Device.BeginInvokeOnMainThread(() =>
             {
+                if (TimerRunning) return;
+                TimerRunning = true;
                 Device.StartTimer(TimeSpan.FromMilliseconds(3000), () =>
                 {
                     var intTest = Convert.ToInt32(VideoView1.Width + 900.0);
@@ -124,7 +128,7 @@ namespace MediaElement
                     VideoView1.MediaPlayer.SetMarqueeInt(VideoMarqueeOption.Y,
                         Generator.Next(0, intTest2 < 0 ? 10 : intTest2));
 
-                    return TimerEnable;
+                    return TimerRunning = TimerEnable;
                 });
             });
             
@@ -210,8 +214,11 @@ namespace MediaElement
                         var DecryptKey = values[1].ToString();
                         if (Helper.GetIMEI() == DeviceID)
                         {
-                            var media = new Media(LibVLC,
-                                new StreamMediaInput(new MemoryStream(Decrypt(File.ReadAllBytes(FilePath), DecryptKey))));
+                            var input = new StreamMediaInput(new MemoryStream(Decrypt(File.ReadAllBytes(FilePath), DecryptKey)));
+                            var media = new Media(LibVLC, input);
+                            VideoView1.MediaPlayer?.Dispose();
+                            Input?.Dispose();
+                            Input = input;
                             stack1.Children.Clear();
                             VideoView1 = new MediaPlayerElement()
                             {
@@ -227,6 +234,7 @@ namespace MediaElement
                             {
                                 VideoView1.MediaPlayer.Media = media;
                             }
+                            media.Dispose();
 
                             DoOneTime();
                             VideoView1.MediaPlayer.Play();

@@ -1,7 +1,7 @@
 // Stand-in for Android (Mono.Android): the device, for a run without a phone. Only the members
 // the app calls. External storage is the folder in EXTERNAL_STORAGE (a folder "sdcard" in the
-// user's home when unset); the device honestly reports itself as a generic device without a
-// radio, an unsigned package, no stored settings but the Android ID, one built-in display.
+// user's home when unset); the device honestly reports itself as a generic device, an unsigned
+// package, no stored settings but the Android ID, one built-in display.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -108,7 +108,6 @@ namespace Android.OS
         public static string Brand => "generic";
         public static string Device => "generic";
         public static string Product => "generic";
-        public static string RadioVersion => "";
         public static string Tags => null;
     }
 
