@@ -38,25 +38,25 @@ namespace MediaElement
                 bool answer = await DisplayAlert("Are you sure!", "You wouldn't be able to recover password if removed. Do you want to continue ?", "Yes", "No");
                 if (answer)
                 {
-                    var cr = File.ReadAllText(Add.Course());
-                    var pr = File.ReadAllText(Add.Pass());
-                    var rc = cr.Split(new string[] { ",", }, StringSplitOptions.RemoveEmptyEntries);
-                    var rp = pr.Split(new string[] { ",", }, StringSplitOptions.RemoveEmptyEntries);
+                    var courseText = File.ReadAllText(Add.Course());
+                    var passText = File.ReadAllText(Add.Pass());
+                    var courses = courseText.Split(new string[] { ",", }, StringSplitOptions.RemoveEmptyEntries);
+                    var passes = passText.Split(new string[] { ",", }, StringSplitOptions.RemoveEmptyEntries);
                     // The two files are parallel lists: course i pairs with password i, so both
                     // are split the same way and indexed together.
-                    for (int i = 0; i < rc.Length; i++)
+                    for (int i = 0; i < courses.Length; i++)
                     {
                         // Only the course equal to the selection matches.
-                        if (rc[i].ToString().Trim() == ListView.SelectedItem.ToString().Trim())
+                        if (courses[i].Trim() == ListView.SelectedItem.ToString().Trim())
                         {
                             // Each file keeps its other entries, in order, each ending with a comma.
-                            cr = string.Concat(rc.Where((c, j) => j != i).Select(c => c + ","));
-                            pr = string.Concat(rp.Where((p, j) => j != i).Select(p => p + ","));
+                            courseText = string.Concat(courses.Where((c, j) => j != i).Select(c => c + ","));
+                            passText = string.Concat(passes.Where((p, j) => j != i).Select(p => p + ","));
                         }
                     }
                     // Both files are rewritten before the list is reloaded from disk.
-                    File.WriteAllText(Add.Course(), cr);
-                    File.WriteAllText(Add.Pass(), pr);
+                    File.WriteAllText(Add.Course(), courseText);
+                    File.WriteAllText(Add.Pass(), passText);
                     SetListView();
                     await DisplayAlert("Success", "License removed successfully.", "Ok");
                 }
