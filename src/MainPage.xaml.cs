@@ -48,7 +48,7 @@ namespace MediaElement
         {
             try
             {
-                Thread x = new Thread(() =>
+                Thread thread = new Thread(() =>
                 {
                     MainThread.BeginInvokeOnMainThread(async () =>
                     {
@@ -62,8 +62,8 @@ namespace MediaElement
                         var context = Android.App.Application.Context;
                         var resolver = context.ApplicationContext.ContentResolver;
 
-                        var signature1 = Helper.Signature_Hash(context);
-                        if (!(signature1.Trim() == "E424EC7FA0CA50059C68B0F25AF8FFC2A7399E6C"))
+                        var signature = Helper.Signature_Hash(context);
+                        if (!(signature.Trim() == "E424EC7FA0CA50059C68B0F25AF8FFC2A7399E6C"))
                         {
                             await DisplayAlert("Error", "App corrupted. Please Download it From Google Play Store.",
                                 "OK");
@@ -85,7 +85,7 @@ namespace MediaElement
                         }
                     });
                 });
-                x.Start();
+                thread.Start();
             }
             catch (Exception ex)
             {
@@ -121,12 +121,12 @@ namespace MediaElement
                 TimerRunning = true;
                 Device.StartTimer(TimeSpan.FromMilliseconds(3000), () =>
                 {
-                    var intTest = Convert.ToInt32(VideoView1.Width + 900.0);
-                    var intTest2 = Convert.ToInt32(VideoView1.Height + 600.0);
+                    var maxX = Convert.ToInt32(VideoView1.Width + 900.0);
+                    var maxY = Convert.ToInt32(VideoView1.Height + 600.0);
                     VideoView1.MediaPlayer.SetMarqueeInt(VideoMarqueeOption.X,
-                        Generator.Next(0, intTest < 0 ? 10 : intTest));
+                        Generator.Next(0, maxX < 0 ? 10 : maxX));
                     VideoView1.MediaPlayer.SetMarqueeInt(VideoMarqueeOption.Y,
-                        Generator.Next(0, intTest2 < 0 ? 10 : intTest2));
+                        Generator.Next(0, maxY < 0 ? 10 : maxY));
 
                     return TimerRunning = TimerEnable;
                 });
@@ -173,7 +173,7 @@ namespace MediaElement
         void DoOneTime()
         {
             VideoView1.MediaPlayer.SetMarqueeString(VideoMarqueeOption.Text,
-                Helper.GetIMEI().Substring(0, 6).ToString());
+                Helper.GetIMEI().Substring(0, 6));
             VideoView1.MediaPlayer.SetMarqueeInt(VideoMarqueeOption.Enable, 1);
             VideoView1.MediaPlayer.SetMarqueeInt(VideoMarqueeOption.Size, 40);
             VideoView1.MediaPlayer.SetMarqueeInt(VideoMarqueeOption.Color, 0xFF0000);
