@@ -20,9 +20,9 @@ namespace MediaElement
         /// Hashes only the first signing certificate; returns an empty string if the package
         /// reports none.
         /// </summary>
-        public static string Signature_Hash(Context Context)
+        public static string Signature_Hash(Context context)
         {
-            foreach (Signature signature in Context.PackageManager.GetPackageInfo(Context.PackageName, PackageInfoFlags.Signatures).Signatures)
+            foreach (Signature signature in context.PackageManager.GetPackageInfo(context.PackageName, PackageInfoFlags.Signatures).Signatures)
             {
                 using (SHA1Managed sha1Managed = new SHA1Managed())
                 {
@@ -86,11 +86,11 @@ namespace MediaElement
             var runningProcesses =
                 ActivityManager.FromContext(Application.Context).RunningAppProcesses;
             // A substring match on process names, so any name containing these words counts.
-            foreach (var processes in runningProcesses)
+            foreach (var process in runningProcesses)
             {
-                if (processes.ProcessName.Contains("supersu"))
+                if (process.ProcessName.Contains("supersu"))
                     return true;
-                if (processes.ProcessName.Contains("superuser"))
+                if (process.ProcessName.Contains("superuser"))
                     return true;
             }
 
@@ -99,12 +99,11 @@ namespace MediaElement
 
             return false;
         }
-        public static System.Boolean IsEmulator()
+        public static bool IsEmulator()
         {
             // True if any single hint matches. Fingerprint, Model, Manufacturer and Brand must be
             // non-null or a NullReferenceException is thrown.
-            System.Boolean result =
-                Build.Fingerprint.StartsWith("generic")
+            return Build.Fingerprint.StartsWith("generic")
                 || Build.Fingerprint.StartsWith("unknown")
                 || Build.Model.Contains("google_sdk")
                 || Build.Model.Contains("Emulator")
@@ -112,20 +111,15 @@ namespace MediaElement
                 || Build.Manufacturer.Contains("Genymotion")
                 || (Build.Brand.StartsWith("generic") && Build.Device.StartsWith("generic"))
                 || "google_sdk".Equals(Build.Product);
-            if (result)
-            {
-                return true;
-            }
-            return false;
         }
         /// <summary>
         /// Returns the last app-specific external directory that fits: removable and not emulated
         /// when getSDPath is true, emulated and not removable otherwise. Returns an empty string if
         /// none fits.
         /// </summary>
-        public static String GetBaseFolderPath(bool getSDPath)
+        public static string GetBaseFolderPath(bool getSDPath)
         {
-            String path = "";
+            string path = "";
             Java.IO.File[] externalMediaDirs = Application.Context.GetExternalFilesDirs(null);
             foreach (Java.IO.File directory in externalMediaDirs)
             {
