@@ -21,9 +21,9 @@ namespace MediaElement
             {
                 this.FindByName<Entry>("ID").Text = Helper.GetIMEI();
             }
-            catch (Exception y)
+            catch (Exception ex)
             {
-                await DisplayAlert("Error!", y.Message, "Ok");
+                await DisplayAlert("Error!", ex.Message, "Ok");
             }
         }
         public static string Pass()
@@ -70,9 +70,9 @@ namespace MediaElement
 
                 DisplayAlert("Success", "License added successfully.", "Ok");
             }
-            catch (Exception o)
+            catch (Exception ex)
             {
-                DisplayAlert("Error", o.Message, "Ok");
+                DisplayAlert("Error", ex.Message, "Ok");
             }
             
         }
