@@ -17,9 +17,9 @@ namespace MediaElement
         /// Async void lets the click handlers start it without awaiting, so they return before the
         /// browser opens.
         /// </summary>
-        async void OpenUrl(Uri URL)
+        async void OpenUrl(Uri uri)
         {
-            await Browser.OpenAsync(URL, BrowserLaunchMode.SystemPreferred);
+            await Browser.OpenAsync(uri, BrowserLaunchMode.SystemPreferred);
         }
 
         /// <summary>
